@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Microsoft.CodeAnalysis.CSharp.Scripting;
+using Microsoft.CodeAnalysis.Scripting;
 
 namespace C_DOS
 {
@@ -185,7 +187,7 @@ namespace C_DOS
                 string read = Console.ReadLine();
                 BinaryReader file = new BinaryReader(File.Open(read, FileMode.Open));
                 string com = file.ReadString();
-                com.GetTypeCode();
+                CSharpScript.RunAsync(com, ScriptOptions.Default.WithImports("System")).Wait();
             }
         }
     }
