@@ -74,6 +74,7 @@ namespace C_DOS.Tests
             string dir = Directory.CreateTempSubdirectory().FullName;
             string output = Run(dir, "edit", "new", "Console.WriteLine(\"hi \" + (6*7));", "y", "hello.dat", "exit", "run", "hello.dat");
             Assert.EndsWith("Enter Directory:\nhi 42\n", output);
+            Assert.Contains("Enter Directory:\nERROR: ", Run(dir, "run", "missing.dat"));
         }
     }
 }

@@ -185,9 +185,16 @@ namespace C_DOS
             {
                 Console.WriteLine("Enter Directory:");
                 string read = Console.ReadLine();
-                BinaryReader file = new BinaryReader(File.Open(read, FileMode.Open));
-                string com = file.ReadString();
-                CSharpScript.RunAsync(com, ScriptOptions.Default.WithImports("System")).Wait();
+                try
+                {
+                    BinaryReader file = new BinaryReader(File.Open(read, FileMode.Open));
+                    string com = file.ReadString();
+                    CSharpScript.RunAsync(com, ScriptOptions.Default.WithImports("System")).Wait();
+                }
+                catch (Exception error)
+                {
+                    Console.WriteLine("ERROR: " + error.Message);
+                }
             }
         }
     }
