@@ -53,8 +53,8 @@ namespace C_DOS
 
                     Writer:
                         Console.Write("\\DOSWriter:");
-                        string e = Console.ReadLine();
-                        if (e == "help")
+                        string writerReply = Console.ReadLine();
+                        if (writerReply == "help")
                         {
                             Console.WriteLine("==========DOSWriterHelp==========");
                             Console.WriteLine("| help = DOSWriter Help Menu    |");
@@ -70,7 +70,7 @@ namespace C_DOS
                             goto Writer;
                         }
 
-                        else if (e == "new")
+                        else if (writerReply == "new")
                         {
                             Console.Write(">");
                             string newText = Console.ReadLine();
@@ -102,7 +102,7 @@ namespace C_DOS
                             }
                         }
 
-                        else if (e == "open")
+                        else if (writerReply == "open")
                         {
                         open:
                             Console.Write("Enter the Directory:");
@@ -128,16 +128,16 @@ namespace C_DOS
                             goto Writer;
                         }
 
-                        else if (e == "clr")
+                        else if (writerReply == "clr")
                         {
                             Console.Clear();
                             goto Writer;
                         }
-                        else if (e == "exit")
+                        else if (writerReply == "exit")
                         {
                             continue;
                         }
-                        else if (e == "")
+                        else if (writerReply == "")
                         {
                             goto Writer;
                         }
@@ -184,12 +184,12 @@ namespace C_DOS
             if (reply == "run")
             {
                 Console.WriteLine("Enter Directory:");
-                string read = Console.ReadLine();
+                string runFileName = Console.ReadLine();
                 try
                 {
-                    BinaryReader file = new BinaryReader(File.Open(read, FileMode.Open));
-                    string com = file.ReadString();
-                    CSharpScript.RunAsync(com, ScriptOptions.Default.WithImports("System")).Wait();
+                    BinaryReader file = new BinaryReader(File.Open(runFileName, FileMode.Open));
+                    string runText = file.ReadString();
+                    CSharpScript.RunAsync(runText, ScriptOptions.Default.WithImports("System")).Wait();
                 }
                 catch (Exception error)
                 {
