@@ -20,8 +20,7 @@ namespace C_DOS
                 Console.Clear();
                 while (true)
                 {
-                    string date = DateTime.Today.ToString();
-                    Console.WriteLine(date);
+                    Console.WriteLine(DateTime.Today.ToString());
                     Console.Write("\\root:");
                     reply = Console.ReadLine();
 
@@ -41,9 +40,7 @@ namespace C_DOS
 
                     else if (reply == "dir")
                     {
-                        string dir;
-                        dir = Directory.GetCurrentDirectory();
-                        Console.WriteLine(dir);
+                        Console.WriteLine(Directory.GetCurrentDirectory());
                     }
 
                     else if (reply == "edit")
@@ -150,8 +147,7 @@ namespace C_DOS
 
                     else if (reply == "ver")
                     {
-                        string ver = "C-DOS Version: 1.0.1";
-                        Console.WriteLine(ver);
+                        Console.WriteLine("C-DOS Version: 1.0.1");
                     }
                     else if (reply == "restart")
                     {
